@@ -3,13 +3,14 @@ using System.Windows;
 using System.Windows.Data;
 using System.Text;
 using Norremex.Gpro.Struct;
-using Norremex.Gpro.Calculator;
 using Norremex.Communication;
 using Norremex.Converters;
 using Norremex.Controls;
 using System.Windows.Controls;
 using System.Security.Cryptography;
 using Slider = Norremex.Controls.Slider;
+using ListBox = Norremex.Controls.ListBox;
+using ComboBox = Norremex.Controls.ComboBox;
 
 namespace Norremex
 {
@@ -21,7 +22,7 @@ namespace Norremex
     class Global
     {
         #region Public Parameters
-        public static XmlDataProvider xmlDocument = null;
+        public static XmlDataProvider xmlDocument;
         public static CommunicationProcess commProcess = null;
         public readonly static Informations Informations = new Informations();
         public readonly static Configuration Config = new Configuration();

@@ -18,7 +18,7 @@ namespace Norremex.Communication
 
         public BootState AskBootState()
         {
-            byte[] data = comm.CMD(Command.BootCheck);
+            byte[] data = comm.CMD(Command.AskBootState);
 
             // A null reply or any length other than one byte is reported as BootState.NULL, not
             // thrown.
@@ -66,7 +66,7 @@ namespace Norremex.Communication
         {
             byte[] Parameter = new byte[] { (byte)bootState };
 
-            byte[] data = comm.CMD(Command.Reset, Parameter);
+            byte[] data = comm.CMD(Command.SendReset, Parameter);
 
             // Null means no usable reply, as distinct from false, which means the device refused.
             if (data == null || data.Length != 1)
@@ -140,7 +140,7 @@ namespace Norremex.Communication
         /// <returns></returns>
         public bool SetBinarySize(int size)
         {
-            byte[] data = comm.CMD(Command.AskBinarySize, BitConverter.GetBytes(size));
+            byte[] data = comm.CMD(Command.SetBirarySize, BitConverter.GetBytes(size));
 
             if (data == null)
                 return false;
@@ -184,7 +184,7 @@ namespace Norremex.Communication
         {
             // Only count bytes starting at offset are sent, so the caller splits the firmware into
             // packets.
-            byte[] data = comm.CMD(Command.UpdateFW, tdata, offset, count);
+            byte[] data = comm.CMD(Command.SendBirary, tdata, offset, count);
 
             if (data == null)
                 return false;

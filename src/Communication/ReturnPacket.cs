@@ -96,13 +96,13 @@ namespace Norremex.Communication
     }
 
     [Serializable()]
-    public class CommunicateException : System.Exception, ISerializable
+    public class PacketFormatException : System.Exception, ISerializable
     {
-        public CommunicateException() : base("Packet IsNot Format.") { }
-        public CommunicateException(string message) : base(message) { }
-        public CommunicateException(string message, System.Exception inner) : base(message, inner) { }
+        public PacketFormatException() : base("Packet IsNot Format.") { }
+        public PacketFormatException(string message) : base(message) { }
+        public PacketFormatException(string message, System.Exception inner) : base(message, inner) { }
 
-        protected CommunicateException(
+        protected PacketFormatException(
           System.Runtime.Serialization.SerializationInfo info,
           System.Runtime.Serialization.StreamingContext context)
             : base(info, context) { }
