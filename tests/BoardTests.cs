@@ -76,6 +76,16 @@ namespace Norremex.Gpro.Tests
         }
 
         [Fact]
+        public void ReopenAfterClose()
+        {
+            comm.Close();
+
+            Assert.False(comm.IsOpen);
+            Assert.True(comm.Open());
+            Assert.Equal(BootState.Application, process.AskBootState());
+        }
+
+        [Fact]
         public void Password()
         {
             Assert.True(process.SetPassword(4321));

@@ -145,9 +145,11 @@ namespace Norremex.Communication
             if (data == null)
                 return false;
 
-            // A wrong length is only logged; data[0] is still read and an empty reply throws.
             if (data.Length != 1)
+            {
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + data.Length + " ; at Norremex.Gpro.CommunicationProcess.AskPacketSize");
+                return false;
+            }
 
             if (data[0] == 1)
                 return true;
@@ -161,14 +163,16 @@ namespace Norremex.Communication
         {
             byte[] data = comm.CMD(Command.AskPacketSize);
 
-            // -1 marks no reply; callers must check for it before using the value as a size.
+            // -1 marks no reply or a wrong length; callers must check for it before using the
+            // value as a size.
             if (data == null)
                 return -1;
 
-            // A wrong length is only logged; a reply shorter than 2 bytes makes ToInt16 throw, and
-            // extra bytes are ignored.
             if (data.Length != 2)
+            {
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + data.Length + " ; at Norremex.Gpro.CommunicationProcess.AskPacketSize");
+                return -1;
+            }
 
             return BitConverter.ToInt16(data, 0);
         }

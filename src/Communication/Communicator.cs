@@ -37,8 +37,8 @@ namespace Norremex.Communication
             string safeDeviceID = (deviceID ?? "").Replace("'", "\\'");
             ManagementScope serialQuery = new ManagementScope("\\\\.\\ROOT\\cimv2");
             ObjectQuery serialObjects = new ObjectQuery("SELECT * FROM Win32_PnPEntity WHERE Name LIKE '%(COM%)' AND DeviceID LIKE '%" + safeDeviceID + "%'");
-            ManagementObjectSearcher serialSearcher = new ManagementObjectSearcher(serialQuery, serialObjects);
-            ManagementObjectCollection serialCollection = serialSearcher.Get();
+            using ManagementObjectSearcher serialSearcher = new ManagementObjectSearcher(serialQuery, serialObjects);
+            using ManagementObjectCollection serialCollection = serialSearcher.Get();
 
             if (serialPorts != null && serialCollection != null)
             {
@@ -59,6 +59,7 @@ namespace Norremex.Communication
                             }
                         }
                     }
+                    serial.Dispose();
                 }
             }
             return deviceFound.ToArray();
@@ -164,7 +165,6 @@ namespace Norremex.Communication
                 if (Comport != null && Comport.IsOpen)
                 {
                     Comport.Close();
-                    Comport = null;
                     Log.ToConsole(LogMsgType.Normal, @"***** 關閉comport完成 *****");
                 }
                 else

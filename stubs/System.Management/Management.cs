@@ -21,20 +21,26 @@ namespace System.Management
             : base(condition) { }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         // No PnP entry exists here, so no property has a value.
         public object this[string propertyName] { get { return null; } }
+
+        public void Dispose() { }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         public IEnumerator GetEnumerator() { return new ManagementObject[0].GetEnumerator(); }
+
+        public void Dispose() { }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) { }
+
+        public void Dispose() { }
 
         // No PnP registry here: no entry matches any query.
         public ManagementObjectCollection Get() { return new ManagementObjectCollection(); }
