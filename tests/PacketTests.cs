@@ -39,10 +39,10 @@ namespace Norremex.Gpro.Tests
         public void SendPacketIsReadBackByReturnPacketOfTheSameCommand()
         {
             byte[] buffer = { 9, 1, 2, 3, 4, 5, 9 };
-            byte[] packet = new SendPacket(Command.SendBirary, buffer, 1, 5).Packet;
+            byte[] packet = new SendPacket(Command.SendBinary, buffer, 1, 5).Packet;
 
             Assert.Equal(new byte[] { 0x3F, 0x49, 0x04, 5, 0 }, packet.Where((b, i) => i != 1).Take(5));
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, Feed(new ReturnPacket(Command.SendBirary), packet));
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, Feed(new ReturnPacket(Command.SendBinary), packet));
             Assert.Empty(Feed(new ReturnPacket(Command.AskBootState), new SendPacket(Command.AskBootState, new byte[0], 0, 0).Packet));
         }
 

@@ -8,9 +8,9 @@ namespace Norremex.Communication
     {
         AskBootState = 0x00,
         AskVersion = 0x08,
-        SetBirarySize = 0x02,
+        SetBinarySize = 0x02,
         AskPacketSize = 0x03,
-        SendBirary = 0x04,
+        SendBinary = 0x04,
         SendReset = 0x05,
         SetPassword = 0x09,
         CheckPassword = 0x0a,

@@ -140,7 +140,7 @@ namespace Norremex.Communication
         /// <returns></returns>
         public bool SetBinarySize(int size)
         {
-            byte[] data = comm.CMD(Command.SetBirarySize, BitConverter.GetBytes(size));
+            byte[] data = comm.CMD(Command.SetBinarySize, BitConverter.GetBytes(size));
 
             if (data == null)
                 return false;
@@ -188,7 +188,7 @@ namespace Norremex.Communication
         {
             // Only count bytes starting at offset are sent, so the caller splits the firmware into
             // packets.
-            byte[] data = comm.CMD(Command.SendBirary, tdata, offset, count);
+            byte[] data = comm.CMD(Command.SendBinary, tdata, offset, count);
 
             if (data == null)
                 return false;

@@ -138,7 +138,7 @@ namespace GproDevice
                         image = new List<byte>();
                         imageSize = size;
                     }
-                    Console.WriteLine("SetBirarySize " + size + ": " + accepted);
+                    Console.WriteLine("SetBinarySize " + size + ": " + accepted);
                     data = new byte[] { (byte)(accepted ? 1 : 0) };
                     break;
                 case 0x03:
@@ -149,7 +149,7 @@ namespace GproDevice
                     bool fits = image != null && payload.Length <= PacketSize && image.Count + payload.Length <= imageSize;
                     if (fits)
                         image.AddRange(payload);
-                    Console.WriteLine("SendBirary " + payload.Length + " bytes: " + fits + (fits ? ", " + image.Count + "/" + imageSize : ""));
+                    Console.WriteLine("SendBinary " + payload.Length + " bytes: " + fits + (fits ? ", " + image.Count + "/" + imageSize : ""));
                     data = new byte[] { (byte)(fits ? 1 : 0) };
                     break;
                 case 0x05:
