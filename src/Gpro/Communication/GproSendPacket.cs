@@ -74,7 +74,7 @@ namespace Norremex.Gpro.Communication
             packet[1] = Header[1];
             packet[2] = Header[2];
             packet[3] = 0x01;
-            packet[4] = 0x14;
+            packet[4] = (byte)Norremex.Communication.Command.AskSettings;
             calChkSum(packet);
             return new GproSendPacket(packet);
         }
@@ -86,7 +86,7 @@ namespace Norremex.Gpro.Communication
             packet[1] = Header[1];
             packet[2] = Header[2];
             packet[3] = 0x01;
-            packet[4] = 0x15;
+            packet[4] = (byte)Norremex.Communication.Command.AskParameters;
             calChkSum(packet);
             return new GproSendPacket(packet);
         }
@@ -99,7 +99,7 @@ namespace Norremex.Gpro.Communication
             packet[2] = Header[2];
             // 4 bytes per float plus the command byte; more than 63 floats wrap the length byte.
             packet[3] = (byte)(4 * data.Length + 1);
-            packet[4] = 0x1F;
+            packet[4] = (byte)Norremex.Communication.Command.UpdateParameters;
 
             for (int i = 0; i < data.Length; i++)
             {
@@ -117,7 +117,7 @@ namespace Norremex.Gpro.Communication
             packet[1] = Header[1];
             packet[2] = Header[2];
             packet[3] = (byte)(4 * data.Length + 1);
-            packet[4] = 0x1E;
+            packet[4] = (byte)Norremex.Communication.Command.UpdateSettings;
 
             for (int i = 0; i < data.Length; i++)
             {

@@ -155,9 +155,9 @@ namespace Norremex.Gpro.Struct
         /// These fix the sizes of the backing arrays. Every Param, SettingName and Radio value used
         /// as an index must stay below them. Only some slots are filled; the rest stay null.
         /// </summary>
-        public int ParameterLength { get { return 62; } }
-        public int SettingLength { get { return 62; } }
-        public int RadioLength { get { return 12; } }
+        public int ParameterLength { get { return (int)Param.Length; } }
+        public int SettingLength { get { return (int)SettingName.Length; } }
+        public int RadioLength { get { return (int)Radio.Length; } }
 
         private readonly Property[] parameters;
         private readonly Property[] settings;
@@ -411,18 +411,16 @@ namespace Norremex.Gpro.Struct
             }
 
             // Update channel.
-            radioMapping[(int)values[7]] = Radio.Pit;
-            // These fixed indexes stand in for the Ch_Number_ SettingName casts the constructor
-            // uses, and must change if that enum is renumbered. A value outside 0..8 throws after
-            // earlier slots were already rewritten. Slots that no new value names keep their
-            // earlier function.
-            radioMapping[(int)values[2]] = Radio.Ale;
-            radioMapping[(int)values[3]] = Radio.Ele;
-            radioMapping[(int)values[5]] = Radio.Rud;
-            radioMapping[(int)values[4]] = Radio.Thr;
-            radioMapping[(int)values[6]] = Radio.Ger;
-            radioMapping[(int)values[8]] = Radio.Aux1;
-            radioMapping[(int)values[9]] = Radio.Aux2;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Pit]] = Radio.Pit;
+            // A value outside 0..8 throws after earlier slots were already rewritten. Slots that no
+            // new value names keep their earlier function.
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Ale]] = Radio.Ale;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Ele]] = Radio.Ele;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Rud]] = Radio.Rud;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Thr]] = Radio.Thr;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Ger]] = Radio.Ger;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Aux1]] = Radio.Aux1;
+            radioMapping[(int)values[(int)SettingName.Ch_Number_Aux2]] = Radio.Aux2;
 
             // Settings are stored only after the whole mapping is rewritten, so a failing channel
             // value leaves every setting unchanged.
