@@ -201,7 +201,7 @@ namespace Norremex
         /// </summary>
         public static void setRadioSlider(Slider slider)
         {
-            RadioProperty rp = Global.Informations.GetRadioProperty((Gpro.Struct.Radio)Enum.Parse(typeof(Radio), slider.Name));
+            RadioProperty rp = Global.Informations.GetRadioProperty((Radio)Enum.Parse(typeof(Radio), slider.Name));
 
             // Both bindings are OneWay, so a radio slider only shows the value and never writes it
             // back.
@@ -211,8 +211,6 @@ namespace Norremex
             slider.BehindUIValueText = "%";
             slider.Minimum = rp.UIMinValue;
             slider.Maximum = rp.UIMaxValue;
-
-            double defaultFlagPosition = ((double)rp.defaultValue - (double)rp.minValue) / ((double)rp.maxValue - (double)rp.minValue);
         }
 
         /// <summary>
@@ -230,8 +228,6 @@ namespace Norremex
             slider.BehindUIValueText = "%";
             slider.Minimum = rp.UIMinValue;
             slider.Maximum = rp.UIMaxValue;
-
-            double defaultFlagPosition = ((double)rp.defaultValue - (double)rp.minValue) / ((double)rp.maxValue - (double)rp.minValue);
         }
 
         /// <summary>

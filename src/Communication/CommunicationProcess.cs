@@ -252,7 +252,7 @@ namespace Norremex.Communication
                 return false;
             }
 
-            return Global.Informations.SetAllParameterValue(Converter.ByteArrayToFloatArray(data));
+            return Global.Informations.SetAllParameterValue(fData);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace Norremex.Communication
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + data.Length + " ; at Norremex.CommunicationProcess.AskSettings");
                 return false;
             }
-            return Global.Informations.SetAllSettingValue(Converter.ByteArrayToFloatArray(data));
+            return Global.Informations.SetAllSettingValue(fData);
         }
 
         /// <summary>

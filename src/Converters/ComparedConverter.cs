@@ -41,13 +41,9 @@ namespace Norremex.Converters
                 return !isTrue;
             }
 
-            bool output = !isTrue;
-
             // XOR with !isTrue: in range gives isTrue, out of range gives !isTrue. Example: min 0,
             // isTrue true, input 5 gives true.
-            output = output ^ (input >= minValue & input <= maxValue);
-
-            return output;
+            return !isTrue ^ (input >= minValue & input <= maxValue);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -23,11 +23,9 @@ namespace Norremex.Converters
                 return new decimal(0);
             }
 
-            string Value = (string)value;
-
             // Uses the current culture and throws on text that is not a number; ConvertBack does
             // not catch this.
-            return System.Convert.ToDecimal(Value);
+            return System.Convert.ToDecimal((string)value);
         }
     }
 }

@@ -25,9 +25,7 @@ namespace Norremex.Converters
 
             // Only major.minor are shown, so the third element is ignored. An array shorter than 2
             // throws.
-            string result = preText + data[0] + "." + data[1];
-
-            return result;
+            return preText + data[0] + "." + data[1];
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
