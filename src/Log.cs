@@ -17,7 +17,7 @@ namespace Norremex
     }
 
     /// <summary>
-    /// Writes one line a message to the console, with or without its time stamp.
+    /// Writes a message as one line to the console, with or without its time stamp.
     /// </summary>
     public static class Log
     {

@@ -19,7 +19,7 @@ using ComboBox = Norremex.Controls.ComboBox;
 namespace Norremex.Gpro.Updator
 {
     /// <summary>
-    /// The start: connects to the board and sets every job going.
+    /// The main window: connects to the board and sets every job going.
     /// </summary>
     public partial class MainWindow : Window
     {
